@@ -47,9 +47,8 @@ namespace Common.Base {
                 return false;
             }
 
-            // Opens only a connection object that already exists. This method never creates one
-            // from constr; open_database does that, so with odbcconn still null it just logs and
-            // returns false.
+            // Reopens a connection object that already exists; with none yet, open_database
+            // creates one from constr.
             if (odbc_conn.odbcconn != null) {
                 try {
                     odbc_conn.odbcconn.Open();
@@ -60,8 +59,14 @@ namespace Common.Base {
                     return false;
                 }
             } else {
-                logger.ErrorLog("Please Set ODCB Connection String Like ;\"DSN=XXXX;\"");
-                return false;
+                try {
+                    open_database();
+                } catch (Exception ex) {
+                    logger.ErrorLog(ex.Message);
+                }
+                if (odbc_conn.state != 2)
+                    logger.ErrorLog("Please Set ODCB Connection String Like ;\"DSN=XXXX;\"");
+                return odbc_conn.state == 2;
             }
         }
 
@@ -207,9 +212,8 @@ namespace Common.Base {
         public string query(string query) {
 
 			logger.NormalLog(query);
-            // Closes the connection before the open-state check, so that check fails and the
-            // method returns null.
-            close_databse();
+            // Opens the connection here; it is closed again at the end.
+            connect_database();
 
 			string val = null;
 

@@ -8,7 +8,6 @@ using System.Threading;
 using System.IO;
 using System.Diagnostics;
 using Common.Base;
-using CommonLib.Base;
 using CommonLib.Net;
 namespace PeriodicTimer
 {

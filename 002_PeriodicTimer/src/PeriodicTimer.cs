@@ -1,4 +1,4 @@
-using CommonLib.Base;
+using Common.Base;
 using System.Windows.Forms;
 using Microsoft.Win32;
 
@@ -26,6 +26,26 @@ namespace PeriodicTimer
 		alarm=1,
 		start_time=2,
 		stop_time=3,
+	}
+	/// <summary>
+	/// アラーム１件分の設定です。hourは0で毎時、それ以外は時刻＋１です。
+	/// </summary>
+	public class option_struct
+	{
+		public int				hour			= 0;
+		public int				minute			= 0;
+		public AlarmMode		mode			= AlarmMode.alarm;
+		public bool				activate_alarm	= true;
+		public string			wavefile		= string.Empty;
+		public string			message			= string.Empty;
+		public bool				dont_stop		= false;
+		public bool				mute			= false;
+		public bool				max_volume		= false;
+		public bool				runProgram		= false;
+		public RunProgramMode	program_mode	= RunProgramMode.runAll;
+		public string			program_1		= string.Empty;
+		public string			program_2		= string.Empty;
+		public string			program_3		= string.Empty;
 	}
 	public struct sysconst
 	{

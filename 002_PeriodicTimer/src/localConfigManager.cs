@@ -1,6 +1,6 @@
 using System;
 using System.Collections;
-using CommonLib.Base;
+using Common.Base;
 using System.Windows.Forms;
 using System.Text;
 
@@ -26,7 +26,7 @@ namespace PeriodicTimer
 		/// </summary>
 		private string			ini_dir = string.Empty;
 		//******************************************************
-		private CommonLib.Base.LogWriter		logger=null;
+		private Common.Base.LogWriter		logger=null;
 		public Hashtable	htconf = null;
 		//******************************************************
 		/// <summary>
@@ -35,8 +35,8 @@ namespace PeriodicTimer
 		private localConfigManager()
 		{
 			//**ログライタのインスタンスを取得**
-			logger  = CommonLib.Base.LogWriter.getInstance();
-			logger.useFile = false;
+			logger  = Common.Base.LogWriter.GetInstance();
+			logger.ForceNormalLog(false);
 			// Every key read below is stored here under its own name. saveData writes back
 			// whatever this table holds.
 			htconf = new Hashtable();
@@ -72,9 +72,9 @@ namespace PeriodicTimer
 			// buffer. Zero means neither a value nor a non-empty default was found.
 			if ( InifileAcc.GetPrivateProfileString(app,key,defaultval,retval,(uint)retval.Capacity,ini_dir) != 0 ){
 				htconf[hashname] = retval.ToString();
-				logger.NormalPut("CONFIG:" + hashname + "=" + retval.ToString());
+				logger.NormalLog("CONFIG:" + hashname + "=" + retval.ToString());
 			}else{
-				logger.NormalPut("CONFIG:" + hashname + "= NOT FOUND");
+				logger.NormalLog("CONFIG:" + hashname + "= NOT FOUND");
 			}
 		}
 		/// <summary>
