@@ -9,6 +9,7 @@ out=tests/bin/Debug/net48
 export MONO_IOMAP=all MONO_EVENTLOG_TYPE="local:$PWD/$out/eventlog"
 log=$(mktemp)
 cd "$out"
+rm -f ptimer_config.ini alarm_setting.xml
 display() { if [ -n "${DISPLAY:-}" ]; then "$@"; else xvfb-run -a -s "-screen 0 1024x768x24" "$@"; fi; }
 rc=0
 display mono xunit.console.exe Tests.dll -noshadow -parallel none 2>&1 | tee "$log" || rc=$?
