@@ -72,6 +72,7 @@ namespace Tests
 				Assert.Equal(new Point(50, 60), f.Location);
 				Assert.Equal(400, f.Width);
 				Priv.Set(f, "optionTable", new ArrayList { new option_struct { hour = 1, minute = 0, mode = AlarmMode.stop_time } });
+				Priv.Click(f, "menuItem12_Click");
 				Priv.Call(f, "timer1_Tick", null, EventArgs.Empty);
 				Label label = Priv.Get<Label>(f, "label1");
 				Assert.Equal(DateTime.Now.ToString(), label.Text);
