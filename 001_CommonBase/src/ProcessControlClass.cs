@@ -65,7 +65,7 @@ namespace Common.Base
 			{
 				foreach (program_control_class pcc in programs)
 				{
-					if (pcc.th.ThreadState == System.Threading.ThreadState.Unstarted)
+					if ((pcc.th.ThreadState & System.Threading.ThreadState.Unstarted) != 0)
 						pcc.th.Start(pcc);
 				}
 			}
@@ -85,10 +85,18 @@ namespace Common.Base
 					eventThreadErrorEvent(this, pcc);
 				return;
 			}
+			bool known;
+			lock (programs)
+				known = programs.Contains(pcc);
+			if (!known)
+			{
+				// RemoveAllThreads ran while this program was starting.
+				sub_kill(pcc);
+				return;
+			}
 			if (!pcc.monitor)
 				return;
 			pcc.proc.WaitForExit();
-			bool known;
 			lock (programs)
 				known = programs.Contains(pcc);
 			if (known && eventThreadEndedEvent != null)
@@ -105,16 +113,19 @@ namespace Common.Base
 				programs.Clear();
 			}
 			foreach (program_control_class pcc in list)
+				sub_kill(pcc);
+		}
+
+		private void sub_kill(program_control_class pcc)
+		{
+			try
 			{
-				try
-				{
-					if (pcc.proc != null && !pcc.proc.HasExited)
-						pcc.proc.Kill();
-				}
-				catch (Exception ex)
-				{
-					logger.ErrorLog("RemoveAllThreads:" + pcc.th.Name + ":" + ex.Message);
-				}
+				if (pcc.proc != null && !pcc.proc.HasExited)
+					pcc.proc.Kill();
+			}
+			catch (Exception ex)
+			{
+				logger.ErrorLog("RemoveAllThreads:" + pcc.th.Name + ":" + ex.Message);
 			}
 		}
 	}
