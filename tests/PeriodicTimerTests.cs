@@ -75,7 +75,7 @@ namespace Tests
 				Priv.Click(f, "menuItem12_Click");
 				Priv.Call(f, "timer1_Tick", null, EventArgs.Empty);
 				Label label = Priv.Get<Label>(f, "label1");
-				Assert.Equal(DateTime.Now.ToString(), label.Text);
+				Assert.InRange((DateTime.Now - DateTime.Parse(label.Text)).TotalSeconds, 0, 2);
 				Assert.Contains("[停止中]", f.Text);
 				Assert.EndsWith(new CommonLib.Net.NetTools().GetMyIpList()[0].ToString(), f.Text);
 				Priv.Set(f, "optionTable", new ArrayList());
