@@ -106,20 +106,29 @@ namespace Tests
 		[Fact]
 		public void ProgramTestWindowStartsTheSelectedAlarmsProgramsAndShowsTheirEnd()
 		{
-			string shortOne = Script(NewDir(), "quick.sh", "0.2");
+			string dir = NewDir();
+			string shortOne = Script(dir, "quick.sh", "0.2"), slowOne = Script(dir, "slow.sh", "2");
+			option_struct due = Due(shortOne, "/nonexistent/prog");
+			due.program_3 = slowOne;
 			FormProgramTest w = new FormProgramTest();
-			w.optionTable = new ArrayList { new option_struct { program_1 = "/bin/false" }, Due(shortOne, "/nonexistent/prog") };
+			w.optionTable = new ArrayList { new option_struct { program_1 = "/bin/false" }, due };
 			w.Show();
 			ListBox alarms = Priv.Get<ListBox>(w, "listBox1");
 			Assert.Equal(1, alarms.Items.Count);
 			alarms.SelectedIndex = 0;
 			Priv.Click(w, "button1_Click");
 			ListBox shown = Priv.Get<ListBox>(w, "listBox2");
-			App.Pump(() => shown.Items.Count == 4);
-			Assert.Equal(new[] { "起動:" + shortOne, "起動:/nonexistent/prog" }, shown.Items.Cast<string>().Take(2));
+			App.Pump(() => shown.Items.Count == 5);
+			Assert.Equal(new[] { "起動:" + shortOne, "起動:/nonexistent/prog", "起動:" + slowOne }, shown.Items.Cast<string>().Take(3));
 			Assert.Contains("終了:quick.sh", shown.Items.Cast<string>());
 			Assert.Contains("起動失敗:prog", shown.Items.Cast<string>());
 			w.Close();
+			// slow.sh outlives the window: its end must not reach the closed window.
+			Wait(() => File.Exists(slowOne + ".ran"));
+			int pid = int.Parse(File.ReadAllText(slowOne + ".ran"));
+			Wait(() => !Alive(pid));
+			App.Pump(() => false, 1000);
+			Assert.True(w.IsDisposed);
 		}
 	}
 }

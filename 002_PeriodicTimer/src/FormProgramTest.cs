@@ -144,7 +144,11 @@ namespace PeriodicTimer
 		private delegate void addLogDelegate(string msg);
 		private void addLog(string msg){
 			if(this.InvokeRequired){
-				this.BeginInvoke(new addLogDelegate(addLog),new object[] {msg});
+				try{
+					this.BeginInvoke(new addLogDelegate(addLog),new object[] {msg});
+				}catch(InvalidOperationException){
+					// ウィンドウを閉じた後に終わったプログラムは表示しません。
+				}
 			}else{
 				listBox2.Items.Add(msg);
 			}
