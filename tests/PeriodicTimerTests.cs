@@ -169,9 +169,11 @@ namespace Tests
 			try
 			{
 				Assert.Equal("OK", App.Send(port, "SUSPEND"));
+				Assert.Equal("False", App.Send(port, "STATUS"));
 				Priv.Call(f, "disp_title");
 				Assert.Contains("[停止中]", f.Text);
 				Assert.Equal("OK", App.Send(port, "RESUME"));
+				Assert.Equal("True", App.Send(port, "STATUS"));
 				Priv.Call(f, "disp_title");
 				Assert.Contains("[稼働中]", f.Text);
 
