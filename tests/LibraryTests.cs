@@ -39,7 +39,8 @@ namespace Tests
 		{
 			Assert.Equal("a&amp;lt;b", stringConversion.ToXmlText("a&lt;b"));
 			Assert.Equal("a<b'&", stringConversion.FromXmlText(stringConversion.ToXmlText("a<b'&")));
-			Assert.Equal("Foo Size", stringConversion.GetName("Name=Foo Size=3"));
+			Assert.Equal("Foo", stringConversion.GetName("Name=Foo Size=3"));
+			Assert.Equal("MS UI Gothic", stringConversion.GetName("[Font: Name=MS UI Gothic, Size=9]"));
 			Assert.Equal(3, stringConversion.GetSize("Name=Foo Size=3"));
 			Assert.Equal("1,2", stringConversion.CreateCSV(new int[] { 1, 2 }));
 			Assert.Equal(new[] { "a", "b", "c" }, stringConversion.SplitSpaceComma(" a, b,,c "));
@@ -105,6 +106,41 @@ namespace Tests
 			string daily = AppDomain.CurrentDomain.BaseDirectory + AppDomain.CurrentDomain.FriendlyName
 				+ "_" + DateTime.Today.ToString("yyMMdd") + ".log";
 			Assert.True(File.Exists(daily));
+		}
+
+		[Fact]
+		public void LogWriterKeepsWritingAfterRolloverAndWhenForced()
+		{
+			string daily = AppDomain.CurrentDomain.BaseDirectory + AppDomain.CurrentDomain.FriendlyName
+				+ "_" + DateTime.Today.ToString("yyMMdd") + ".log";
+			foreach (string rolled in Directory.GetFiles(Path.GetDirectoryName(daily), Path.GetFileNameWithoutExtension(daily) + "_*.log"))
+				File.Delete(rolled);
+			LogWriter w = LogWriter.GetInstance();
+			w.Write(new string('x', 1000000));
+			LogWriter.GetInstance();
+			w.NormalLog("after rollover");
+			Assert.Contains("[NORMAL]:after rollover", File.ReadAllText(daily));
+
+			string config = Path.GetTempFileName();
+			File.WriteAllText(config, "<configuration><system.diagnostics><switches>"
+				+ "<add name=\"log_switch\" value=\"0\" /></switches></system.diagnostics></configuration>");
+			string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString(), "forced.log");
+			AppDomain off = AppDomain.CreateDomain("log off", null,
+				new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = config });
+			off.SetData("path", path);
+			off.DoCallBack(ForcedLog);
+			AppDomain.Unload(off);
+			string text = File.ReadAllText(path);
+			Assert.DoesNotContain("not forced", text);
+			Assert.Contains("[NORMAL]:forced", text);
+		}
+
+		private static void ForcedLog()
+		{
+			LogWriter w = LogWriter.GetInstance((string)AppDomain.CurrentDomain.GetData("path"));
+			w.NormalLog("not forced");
+			w.ForceNormalLog(true);
+			w.NormalLog("forced");
 		}
 
 		[Fact]
@@ -180,6 +216,15 @@ namespace Tests
 
 			string[] before = Pdfs();
 			pm.GetPrintDocument().Print();
+			WaitForNewPdf(before);
+
+			PrintManager fresh = PrintManager.GetInstance("fresh");
+			fresh.Fields = pm.Fields;
+			fresh.PrintWidths = pm.PrintWidths;
+			fresh.FieldStrings = pm.FieldStrings;
+			fresh.TotalRecords = 3;
+			before = Pdfs();
+			fresh.GetPrintDocument().Print();
 			WaitForNewPdf(before);
 
 			before = Pdfs();

@@ -24,14 +24,18 @@ namespace Common.Base {
 
         private LogWriter(string path) {
             // With logging off, writer stays StreamWriter.Null, so Write calls silently discard
-            // their text.
+            // their text, until ForceNormalLog(true) opens the file.
+            this.logpath = path;
             if (!this.logflag_check())
                 return;
 
-            if (!Directory.Exists(Path.GetDirectoryName(path)))
-                Directory.CreateDirectory(Path.GetDirectoryName(path));
+            open_writer();
+        }
 
-            this.logpath = path;
+        private void open_writer() {
+            if (!Directory.Exists(Path.GetDirectoryName(this.logpath)))
+                Directory.CreateDirectory(Path.GetDirectoryName(this.logpath));
+
             this.writer = new StreamWriter(
                 new FileStream(
                 this.logpath, FileMode.Append, FileAccess.Write, FileShare.ReadWrite), System.Text.Encoding.Default);
@@ -45,8 +49,7 @@ namespace Common.Base {
                 + ".log";
 
             // Rolls the file over before the cached writer for this path is looked up. The cached
-            // writer is dropped from the table without being closed, though, so the move can fail
-            // while that stream still holds the file.
+            // writer releases the file for the move and then reopens today's file.
             if (File.Exists(fullpath1)) {
                 CheckFile(fullpath1);
             }
@@ -63,6 +66,7 @@ namespace Common.Base {
 
         public static void Close(string path) {
             if (table.Contains(path)) {
+                (table[path] as LogWriter).Close();
                 table.Remove(path);
             }
         }
@@ -75,7 +79,9 @@ namespace Common.Base {
 
 
             //解放
-            Close(path);
+            LogWriter cached = table[path] as LogWriter;
+            if (cached != null)
+                cached.writer.Close();
 
             //path
             int idx = path.LastIndexOf('.');
@@ -83,6 +89,8 @@ namespace Common.Base {
 
             //幅して新ファイルのパスへ。
             fi.MoveTo(newpath);
+            if (cached != null && cached.writer != StreamWriter.Null)
+                cached.open_writer();
         }
 
         public void Write(string text) {
@@ -120,6 +128,8 @@ namespace Common.Base {
 
         public void ForceNormalLog(bool flag) {
             this.forceLog = flag;
+            if (flag && this.writer == StreamWriter.Null)
+                open_writer();
         }
 
         public void WriteLineIf(bool condition, string text) {

@@ -19,9 +19,9 @@ namespace Common.Base
 		private static Regex	scRegex		=	new Regex(@"[\s,]+");
 		private static Regex	fileRegex	=	new Regex(@"^(([a-zA-Z]:)|.)[^:]*$");
 		/// <summary>
-		/// Spaces are allowed in the value, so "Name=Foo Size=3" yields "Foo Size".
+		/// Spaces are allowed in the value, but not a following key: "Name=Foo Bar Size=3" yields "Foo Bar".
 		/// </summary>
-		private static Regex	nameRegex	=	new Regex(@"Name=([\w\s]+)");
+		private static Regex	nameRegex	=	new Regex(@"Name=([\w\s]+?)(?=\s+\w+=|[^\w\s]|$)");
 		private static Regex	sizeRegex	=	new Regex(@"Size=(\d+)");
 
 		#endregion

@@ -181,7 +181,7 @@ namespace Common.Printer {
         /// <summary>
         /// //”{—¦
         /// </summary>
-        protected decimal zoomrate = 0m;
+        protected decimal zoomrate = INIT.ZOOM;
 
         /// <summary>
         /// //”õ——ƒy[ƒp[
@@ -317,19 +317,19 @@ namespace Common.Printer {
             ybottom = e.MarginBounds.Top + (nrow + 2) * 14;
 
             for (int j = 0; j <= a; j++)
-                e.Graphics.DrawLine(new Pen(Color.Black, 1),
+                e.Graphics.DrawLine(Pens.Black,
                     xpositions[j],
                     ytop,
                     xpositions[j],
                     ybottom);
 
-            e.Graphics.DrawLine(new Pen(Color.Black, 1), xright, ytop, xright, ybottom);
+            e.Graphics.DrawLine(Pens.Black, xright, ytop, xright, ybottom);
 
             // offset is recomputed from i after each step, so line k sits at exactly ytop + 14 *
             // k. The i <= nrow + 1 bound draws the top edge, the line under the header and one
             // line under each data row.
             for (int i = 0, offset = ytop; i <= nrow + 1; i++, offset = ytop + 14 * i)
-                e.Graphics.DrawLine(new Pen(Color.Black, 1), xleft, offset, xright, offset);
+                e.Graphics.DrawLine(Pens.Black, xleft, offset, xright, offset);
 
         }
 
@@ -373,6 +373,7 @@ namespace Common.Printer {
 
                     e.Graphics.DrawString(_header, printFont, Brushes.Black, Convert.ToSingle(xpositions[i]), Convert.ToSingle(iy));
                 }
+                _font.Dispose();
             }
             else {
                 for (int i = 0; i < fields.Length; i++)
@@ -424,6 +425,8 @@ namespace Common.Printer {
 
         private void CaptureScreen(Form form, int width, int height) {
             Graphics formGraphics = form.CreateGraphics();
+            if (memoryImage != null)
+                memoryImage.Dispose();
 
             // The bitmap is sized from width and height, but BitBlt below copies the client area.
             // Any part outside either size is left blank or dropped.
@@ -437,6 +440,8 @@ namespace Common.Printer {
             BitBlt(dc2, 0, 0, form.ClientRectangle.Width, form.ClientRectangle.Height, dc1, 0, 0, 13369376);
             formGraphics.ReleaseHdc(dc1);
             memoryGraphics.ReleaseHdc(dc2);
+            memoryGraphics.Dispose();
+            formGraphics.Dispose();
         }
 
         /// <summary>
@@ -508,6 +513,7 @@ namespace Common.Printer {
 
                             e.Graphics.DrawString(_text, printFont, Brushes.Black, Convert.ToSingle(xpositions[i]), Convert.ToSingle(iy));
                         }
+                        _font.Dispose();
                     }
                     else {
                         //non proportional for fields
@@ -525,14 +531,16 @@ namespace Common.Printer {
 
                 //“X•ü‚P‚Á‚Â‚É‚Â‚ÌƒV[ƒg‚É‚à‚ÌAA¨‡ˆóü‚Æ‚©BBBBBBB
                 e.HasMorePages = morePages;
-                // The cursor is reset only after the last page, so the next print job starts again
-                // at record 0. An exception skips this reset.
+                // The cursor is reset after the last page, and after an exception below, so the
+                // next print job starts again at record 0.
                 if (!morePages) index = 0;
 
             } catch (Exception exc) {
                 logger = LogWriter.GetInstance();
                 logger.ErrorLog(exc.ToString());
+                index = 0;
             }
+            printFont.Dispose();
         }
 
         /// <summary>
