@@ -36,21 +36,24 @@ namespace Common.Base {
         /// which can require administrator rights.
         /// </summary>
         public void PutEventLog(System.Diagnostics.EventLogEntryType nType, string sSourceName, string sMessage) {
-            System.Diagnostics.EventLog el = new System.Diagnostics.EventLog();
-            el.Source = sSourceName;
-            el.WriteEntry(sMessage, nType);
+            using (System.Diagnostics.EventLog el = new System.Diagnostics.EventLog()) {
+                el.Source = sSourceName;
+                el.WriteEntry(sMessage, nType);
+            }
         }
         public void PutEventLog(string sSourceName, string sMessage) {
 
-            System.Diagnostics.EventLog el = new System.Diagnostics.EventLog();
-            el.Source = sSourceName;
-            el.WriteEntry(sMessage);
+            using (System.Diagnostics.EventLog el = new System.Diagnostics.EventLog()) {
+                el.Source = sSourceName;
+                el.WriteEntry(sMessage);
+            }
         }
         public void PutEventLog(string sMessage) {
 
-            System.Diagnostics.EventLog el = new System.Diagnostics.EventLog();
-            el.Source = "LOG";
-            el.WriteEntry(sMessage);
+            using (System.Diagnostics.EventLog el = new System.Diagnostics.EventLog()) {
+                el.Source = "LOG";
+                el.WriteEntry(sMessage);
+            }
         }
     }
 }

@@ -161,6 +161,7 @@ namespace Common.Base
 
 			//XMLシリアライザ処理を行う、つまり、読み込んだビットマップイメージをBMPXMLSerialization圧縮する
 			serializer.Serialize(writer, new BMPXMLSerialization(c_pic_data));
+			c_pic_data.Dispose();
 			
 			//圧縮されたXMLを得る
 			string returnString = stringWriter.ToString();

@@ -175,28 +175,30 @@ namespace Common.Base {
         }
 
 
-        public void datasetFill(string query, DataSet ds, string sTableName) {
+        public bool datasetFill(string query, DataSet ds, string sTableName) {
             if (odbc_conn.odbcconn == null) {
                 logger.ErrorLog("Odbc Connection Object is null.");
                 logger.ErrorLog("Check Sequence To CALL connect_database()?");
-                return;
+                return false;
             }
             if (odbc_conn.state != 2) {
                 logger.ErrorLog("Maybe Not OPENED odbc_conn.odbcconn . Abort...");
-                return;
+                return false;
             }
             OdbcDataAdapter da = new OdbcDataAdapter(query, odbc_conn.odbcconn);
             if (da == null) {
                 logger.ErrorLog("Cannot create OdbcCommandInstance inspite of Open() ");
-                return;
+                return false;
             }
 
             try {
                 da.Fill(ds, sTableName);
+                return true;
             }
             catch (Exception ex) {
                 logger.ErrorLog(ex.Message);
             }
+            return false;
         }
 
 

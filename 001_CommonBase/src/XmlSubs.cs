@@ -46,15 +46,16 @@ namespace Common.Base {
             }
 
 
-            // FileMode.Create overwrites any existing file. The stream is closed only through the
-            // writer, and an exception in WriteXml leaves it open.
-            FileStream fs = new FileStream(FileName, FileMode.Create);
-            XmlTextWriter xw = new XmlTextWriter(fs, System.Text.Encoding.UTF8);
-            xw.Formatting = Formatting.Indented;
+            // FileMode.Create overwrites any existing file. The stream is closed through the
+            // writer, or by the using block when WriteXml throws.
+            using (FileStream fs = new FileStream(FileName, FileMode.Create)) {
+                XmlTextWriter xw = new XmlTextWriter(fs, System.Text.Encoding.UTF8);
+                xw.Formatting = Formatting.Indented;
 
-            pDst.WriteXml(xw);
-            //重要
-            xw.Close();
+                pDst.WriteXml(xw);
+                //重要
+                xw.Close();
+            }
             return true;
         }
 

@@ -45,12 +45,12 @@ namespace Common.Base {
                 return false;
             }
 
-            dbcManage.datasetFill(sql, ds, tableName);
+            bool filled = dbcManage.datasetFill(sql, ds, tableName);
             dbcManage.close_databse();
             // Logs every row and column of the filled dataset. This only produces output when
             // logging is enabled.
             xmlManage.DumpDataSet(tableName, ds);
-            return true;
+            return filled;
         }
     }
 }
