@@ -293,17 +293,17 @@ namespace PeriodicTimer
 				return;
 			}
 			foreach(option_struct opts in optionTable){
-				string nndx=string.Empty;
+				string runKey=string.Empty;
 				bool flg=false;
 				int opIndex=optionTable.IndexOf(opts);
 				if(opts.hour==0){
 					///分指定の場合
 					if(DateTime.Now.Minute==opts.minute){
 						///前回と何時で同じ分数が同時刻に起動していないかのチェック
-						nndx=opIndex.ToString()+"-"+opts.minute.ToString();
-						if(pLastRun.Contains(nndx)){
-							int prob=Convert.ToInt32(pLastRun[nndx].ToString());
-							if(prob!=DateTime.Now.Hour){
+						runKey=opIndex.ToString()+"-"+opts.minute.ToString();
+						if(pLastRun.Contains(runKey)){
+							int lastRun=Convert.ToInt32(pLastRun[runKey].ToString());
+							if(lastRun!=DateTime.Now.Hour){
 								flg=true;
 							}
 						}else{
@@ -312,17 +312,17 @@ namespace PeriodicTimer
 					}
 					if(flg){
 						///チェックがOKなので次回分を登録
-						pLastRun[nndx]=DateTime.Now.Hour.ToString();
+						pLastRun[runKey]=DateTime.Now.Hour.ToString();
 						logger.NormalLog("Alarm Activated:Type=Minute:Now="+DateTime.Now.ToString("u"));
 					}
 				}else{
 					///時刻指定の場合
 					if((DateTime.Now.Hour==opts.hour-1) && (DateTime.Now.Minute==opts.minute)){
 						///前回と何時で同じ時間数が同時刻に起動していないかのチェック
-						nndx=opIndex.ToString()+"-"+opts.hour.ToString();
-						if(pLastRun.Contains(nndx)){
-							int prob=Convert.ToInt32(pLastRun[nndx].ToString());
-							if(prob!=DateTime.Now.Day){
+						runKey=opIndex.ToString()+"-"+opts.hour.ToString();
+						if(pLastRun.Contains(runKey)){
+							int lastRun=Convert.ToInt32(pLastRun[runKey].ToString());
+							if(lastRun!=DateTime.Now.Day){
 								flg=true;
 							}
 						}else{
@@ -331,7 +331,7 @@ namespace PeriodicTimer
 					}
 					if(flg){
 						///チェックがOKなので次回分を登録
-						pLastRun[nndx]=DateTime.Now.Day.ToString();
+						pLastRun[runKey]=DateTime.Now.Day.ToString();
 						logger.NormalLog("Alarm Activated:Type=Hour:Now="+DateTime.Now.ToString("u"));
 					}
 				}
@@ -360,12 +360,12 @@ namespace PeriodicTimer
 					label1.ForeColor=Color.Green;
 					if(opts.activate_alarm){
 						sub_correct_sound_device(opts.mute,opts.max_volume);
-						int mode_flg=1;
+						int mode_flg=SoundType.SND_ASYNC;
 						if(opts.dont_stop){
-							mode_flg|=8;		///ループフラグを立てる
+							mode_flg|=SoundType.SND_LOOP;		///ループフラグを立てる
 						}
 						string fname=Application.StartupPath+"\\wave\\"+opts.wavefile;
-						sound.PlaySound((string)fname,mode_flg);
+						sound.PlaySound(fname,mode_flg);
 						FormWarning frmWarn=new FormWarning();
 						frmWarn.nonStop=opts.dont_stop;
 						frmWarn.sMessage=opts.message;
@@ -498,7 +498,7 @@ namespace PeriodicTimer
 			int top=cnfManage.getInt("window_top");
 			int lft=cnfManage.getInt("window_left");
 			this.Location=new Point(lft,top);
-			label1.Font=new Font("Arial Rounded MT Bold",(float)(font_size),FontStyle.Regular,GraphicsUnit.Point,((System.Byte)(0)));
+			label1.Font=new Font("Arial Rounded MT Bold",font_size,FontStyle.Regular,GraphicsUnit.Point,0);
 			strSaveHost=cnfManage.getString("history_last_host");
 			strSavePort=cnfManage.getString("history_last_port");
 		}
@@ -523,10 +523,10 @@ namespace PeriodicTimer
 
 		private void frm_Closed(object sender, System.EventArgs e)
 		{
-			FormWarning frmWarm=(FormWarning)sender;
-			if(frmWarm.nStatus){
+			FormWarning frmWarn=(FormWarning)sender;
+			if(frmWarn.nStatus){
 				///途中でストップ押してきた
-				sound.PlaySound(null,1);
+				sound.PlaySound(null,SoundType.SND_ASYNC);
 			}
 			sub_resume_sound_device();
 		}

@@ -130,7 +130,7 @@ namespace PeriodicTimer
         /// </summary>
         private void button3_Click(object sender, System.EventArgs e)
         {
-            sound.PlaySound(null,1);
+            sound.PlaySound(null,SoundType.SND_ASYNC);
             Close();
         }
 
@@ -174,7 +174,7 @@ namespace PeriodicTimer
 
         private void button2_Click(object sender, System.EventArgs e)
         {
-            sound.PlaySound(null,1);
+            sound.PlaySound(null,SoundType.SND_ASYNC);
         }
 
         private void button1_Click(object sender, System.EventArgs e)
@@ -186,7 +186,7 @@ namespace PeriodicTimer
             }
             System.Data.DataRow     dr    = drv.Row;
             // ValuMember holds the full path built in the load handler.
-            sound.PlaySound(dr["ValuMember"].ToString(),1);
+            sound.PlaySound(dr["ValuMember"].ToString(),SoundType.SND_ASYNC);
         }
     }
 }

@@ -22,9 +22,9 @@ namespace PeriodicTimer
 		//*** SINGLETON　を実現するためのお作法　*****
 		private static localConfigManager pInstance=null;
 		/// <summary>
-		/// Despite its name, this holds the full path of ptimer_config.ini next to the executable.
+		/// The full path of ptimer_config.ini next to the executable.
 		/// </summary>
-		private string			ini_dir = string.Empty;
+		private string			ini_path = string.Empty;
 		//******************************************************
 		private Common.Base.LogWriter		logger=null;
 		public Hashtable	htconf = null;
@@ -41,7 +41,7 @@ namespace PeriodicTimer
 			// whatever this table holds.
 			htconf = new Hashtable();
 			//***** 実行ファイルの検索パス　******
-			ini_dir = System.IO.Path.GetDirectoryName(Application.ExecutablePath)
+			ini_path = System.IO.Path.GetDirectoryName(Application.ExecutablePath)
 				+ @"/ptimer_config.ini";
 			//****** 以降、設定項目の取得 ***
 			readIni("config",cnf_rcvport,"8000",cnf_rcvport);
@@ -70,7 +70,7 @@ namespace PeriodicTimer
 			StringBuilder retval = new StringBuilder( 1024 );
 			// The return value is the number of characters copied, capped by the 1024-character
 			// buffer. Zero means neither a value nor a non-empty default was found.
-			if ( InifileAcc.GetPrivateProfileString(app,key,defaultval,retval,(uint)retval.Capacity,ini_dir) != 0 ){
+			if ( InifileAcc.GetPrivateProfileString(app,key,defaultval,retval,(uint)retval.Capacity,ini_path) != 0 ){
 				htconf[hashname] = retval.ToString();
 				logger.NormalLog("CONFIG:" + hashname + "=" + retval.ToString());
 			}else{
@@ -86,7 +86,7 @@ namespace PeriodicTimer
 			// Keys never read or set are not written.
 			System.Collections.IDictionaryEnumerator idenum = htconf.GetEnumerator();
 			while(idenum.MoveNext()){ 
-				InifileAcc.WritePrivateProfileString("config",idenum.Key.ToString(),idenum.Value.ToString(),ini_dir);
+				InifileAcc.WritePrivateProfileString("config",idenum.Key.ToString(),idenum.Value.ToString(),ini_path);
 			}
 		}
 		/// <summary>
@@ -149,8 +149,7 @@ namespace PeriodicTimer
 				try{
 					// A non-numeric or out-of-range value gives 0, the same as a missing key.
 					// Callers cannot tell the two apart.
-					int tmpint = System.Convert.ToInt32(htconf[keyval].ToString());
-					return tmpint;
+					return System.Convert.ToInt32(htconf[keyval].ToString());
 				}catch(Exception){
 					return 0;
 				}
