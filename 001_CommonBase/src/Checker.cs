@@ -123,7 +123,7 @@ namespace Common.Base
 			{
 				// double.Parse uses the current culture and accepts thousands separators, so
 				// "1,000" counts as numeric.
-				double n	=	double.Parse(value);
+				double.Parse(value);
 			}
 			catch (Exception)
 			{

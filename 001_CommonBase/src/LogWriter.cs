@@ -43,17 +43,17 @@ namespace Common.Base {
 
         public static LogWriter GetInstance() {
             //規定パスは今日のログファイル
-            string fullpath1 = AppDomain.CurrentDomain.BaseDirectory
+            string fullpath = AppDomain.CurrentDomain.BaseDirectory
                 + AppDomain.CurrentDomain.FriendlyName
                 + "_" + DateTime.Today.ToString("yyMMdd")
                 + ".log";
 
             // Rolls the file over before the cached writer for this path is looked up. The cached
             // writer releases the file for the move and then reopens today's file.
-            if (File.Exists(fullpath1)) {
-                CheckFile(fullpath1);
+            if (File.Exists(fullpath)) {
+                CheckFile(fullpath);
             }
-            return GetInstance(fullpath1);
+            return GetInstance(fullpath);
         }
         public static LogWriter GetInstance(string path) {
             if (!table.Contains(path)) {

@@ -305,18 +305,18 @@ namespace Common.Printer {
             int ybottom = 0;
             // Index of the last field. An empty fields array gives -1 here and the xpositions
             // lookup below throws.
-            int a = fields.Length - 1;
+            int last = fields.Length - 1;
 
             if (printAlignment)
-                xright = xpositions[a] + printWidths[a];
+                xright = xpositions[last] + printWidths[last];
             else
-                xright = (int)(xpositions[a] + fields[a].Length * 0.9);
+                xright = (int)(xpositions[last] + fields[last].Length * 0.9);
 
             // With nrow = 3 and a margin top of 50, ybottom = 50 + 5 * 14 = 120. That covers the
             // header row and the three data rows, all 14 units high.
             ybottom = e.MarginBounds.Top + (nrow + 2) * 14;
 
-            for (int j = 0; j <= a; j++)
+            for (int j = 0; j <= last; j++)
                 e.Graphics.DrawLine(Pens.Black,
                     xpositions[j],
                     ytop,
@@ -433,13 +433,13 @@ namespace Common.Printer {
             memoryImage = new Bitmap(width, height, formGraphics);
 
             Graphics memoryGraphics = Graphics.FromImage(memoryImage);
-            IntPtr dc1 = formGraphics.GetHdc();
-            IntPtr dc2 = memoryGraphics.GetHdc();
+            IntPtr formDc = formGraphics.GetHdc();
+            IntPtr memoryDc = memoryGraphics.GetHdc();
             // The raster-op value is passed straight to GDI. The source and destination device
             // contexts are released right after the copy, in the same order they were taken.
-            BitBlt(dc2, 0, 0, form.ClientRectangle.Width, form.ClientRectangle.Height, dc1, 0, 0, 13369376);
-            formGraphics.ReleaseHdc(dc1);
-            memoryGraphics.ReleaseHdc(dc2);
+            BitBlt(memoryDc, 0, 0, form.ClientRectangle.Width, form.ClientRectangle.Height, formDc, 0, 0, 13369376);
+            formGraphics.ReleaseHdc(formDc);
+            memoryGraphics.ReleaseHdc(memoryDc);
             memoryGraphics.Dispose();
             formGraphics.Dispose();
         }
