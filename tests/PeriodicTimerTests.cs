@@ -22,7 +22,7 @@ namespace Tests
 		public void ProgramStartsAnswersRemoteCommandsAndSavesOnTerminate()
 		{
 			string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
-			string src = Path.GetFullPath(Path.Combine(App.Dir, "../../../../002_PeriodicTimer/bin/Debug/net48"));
+			string src = Path.GetFullPath(Path.Combine(App.Dir, "../../../../PeriodicTimer/bin/Debug/net48"));
 			Directory.CreateDirectory(Path.Combine(dir, "wave"));
 			foreach (string f in Directory.GetFiles(src, "*", SearchOption.AllDirectories).Where(f => !f.EndsWith(".ini") && !f.EndsWith(".log") && !f.EndsWith(".xml")))
 				File.Copy(f, dir + f.Substring(src.Length));

@@ -3,7 +3,7 @@
 # under Mono, in Xvfb when there is no display. Ends with the line "N passed, N failed".
 set -euo pipefail
 cd "$(dirname "$0")/.."
-dotnet build 001_CommonBase/example/Example.csproj -nologo -v q
+dotnet build CommonBase/example/Example.csproj -nologo -v q
 dotnet build tests/Tests.csproj -nologo -v q
 out=tests/bin/Debug/net48
 export MONO_IOMAP=all MONO_EVENTLOG_TYPE="local:$PWD/$out/eventlog"
