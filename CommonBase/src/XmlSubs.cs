@@ -150,8 +150,8 @@ namespace Common.Base {
 
             // Doubles single quotes so the value stays inside the filter literal. The column name
             // is inserted unescaped.
-            string sTagetValue = ValueMemName + "='" + EscapeFilterValue(TargetValue) + "'";
-            DataRow[] drs = dt.Select(sTagetValue);
+            string sFilter = ValueMemName + "='" + EscapeFilterValue(TargetValue) + "'";
+            DataRow[] drs = dt.Select(sFilter);
             if (drs.Length > 0) {
                 DataRow row = drs[0];  // find one OK
                 return row[DispMemName].ToString();
@@ -161,8 +161,8 @@ namespace Common.Base {
         }
         public string XmlDataConvertDispToVal(DataTable dt, string DispMemName, string ValueMemName, string TargetValue) {
 
-            string sTagetValue = DispMemName + "='" + EscapeFilterValue(TargetValue) + "'";
-            DataRow[] drs = dt.Select(sTagetValue);
+            string sFilter = DispMemName + "='" + EscapeFilterValue(TargetValue) + "'";
+            DataRow[] drs = dt.Select(sFilter);
             if (drs.Length > 0) {
                 DataRow row = drs[0];  // find one OK
                 return row[ValueMemName].ToString();

@@ -723,8 +723,7 @@ namespace PeriodicTimer
 				}
 			}
 			for(int i=0;i<=DateTime.Now.Hour;i++){
-				int tmlim=59;
-				tmlim=(i==DateTime.Now.Hour) ? DateTime.Now.Minute : 59;
+				int tmlim=(i==DateTime.Now.Hour) ? DateTime.Now.Minute : 59;
 				logger.NormalLog("HOUR=" + i.ToString() +":TIMLIM="+tmlim.ToString());
 				for(int j=0;j<=tmlim;j++){
 					foreach(option_struct opts in optionTable){
